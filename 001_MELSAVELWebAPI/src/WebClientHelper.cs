@@ -1,7 +1,7 @@
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using MELSAVEL.Data.DTO.WebApi;
+using Data.DTO.WebApi;
 using Newtonsoft.Json;
 
 namespace MELSAVEL.WebAPI

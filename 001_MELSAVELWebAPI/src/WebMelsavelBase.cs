@@ -4,7 +4,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using Resto.Front.Api;
-using MELSAVEL.Data.DTO.Core;
+using Data.DTO.Core;
 using MELSAVEL.WebAPI.Exceptions;
 
 namespace MELSAVEL.WebAPI

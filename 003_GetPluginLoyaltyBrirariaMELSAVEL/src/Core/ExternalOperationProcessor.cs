@@ -183,7 +183,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
                 // A code lookup can return null, and that is turned into an InvalidCard error. A
                 // phone lookup's result is used as it comes back.
-                var biInfo = customData.BonusData.ClientSearchData.SearchType != ClientSearch.Phone ?
+                var biInfo = customData.BonusData.ClientSearchData.SearchType != ClientSearch.ByPhoneNumber ?
                         _webClientService.GetClientInfoByCode(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum, false) ?? throw new ExternalOperationException((short)ExternalOperationException.WellKnownErrors.InvalidCard, "No guests found by " + customData.BonusData.ClientSearchData.SearchValue + ".") :
                         _webClientService.GetClientInfoByPhone(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum);
 
@@ -296,7 +296,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 // Order data is built after the payment item changes, so the sums sent to the
                 // loyalty service reflect the points payment just applied.
                 var orderData = _clientSearchHelper.CreateOrderData(order);
-                var bonusInfo = customData.BonusData.ClientSearchData.SearchType != ClientSearch.Phone ?
+                var bonusInfo = customData.BonusData.ClientSearchData.SearchType != ClientSearch.ByPhoneNumber ?
                         _webClientService.GetClientInfoByCode(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum, false) ?? throw new ExternalOperationException((short)ExternalOperationException.WellKnownErrors.InvalidCard, "No guests found by " + customData.BonusData.ClientSearchData.SearchValue + ".") :
                         _webClientService.GetClientInfoByPhone(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum);
 
@@ -414,8 +414,8 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 // For a code login, the code returned by the service is stored rather than the one
                 // typed in. Later calls look the guest up with that stored code.
                 var clientSearchData = loyaltyIdentifyGuestRequest.IdentifierType == IdentifierType.Phone 
-                    ? new ClientSearchData(ClientSearch.Phone, _clientSearchHelper.GetFormattedPhoneNumber(bonusIdentifier))
-                    : new ClientSearchData(ClientSearch.Code, biClient.Code);
+                    ? new ClientSearchData(ClientSearch.ByPhoneNumber, _clientSearchHelper.GetFormattedPhoneNumber(bonusIdentifier))
+                    : new ClientSearchData(ClientSearch.ByCode, biClient.Code);
 
                 var bonusData = new BonusData
                 {

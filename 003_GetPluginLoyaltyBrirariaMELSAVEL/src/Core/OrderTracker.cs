@@ -6,12 +6,9 @@ using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Services;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Extensions;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Properties;
-using Get.Plugin.Loyalty.Briraria.MELSAVEL.Setup;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Common;
 using Resto.Front.Api.Data.Orders;
-using MELSAVEL.Data.DTO.CreateClient;
-using MELSAVEL.Data.DTO.RequestResponse;
 using MELSAVEL.WebAPI.Exceptions;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core

@@ -5,7 +5,6 @@ using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Services;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Extensions;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Properties;
-using Get.Plugin.Loyalty.Briraria.MELSAVEL.Setup;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
@@ -14,7 +13,6 @@ using Resto.Front.Api.Data.Security;
 using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.UI;
 using MELSAVEL.Data.DTO.Core;
-using MELSAVEL.Data.DTO.RequestResponse;
 using MELSAVEL.WebAPI.Exceptions;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
@@ -134,7 +132,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 				// write-off of 150 with a payment item of 100 is refused.
 				if (customData.WriteOffBonuses != paymentItem.Sum)
 					throw new PaymentActionFailedException(
-						string.Format(Resources.ExpectedAmountToBePaidDoesNotMatchForPaymentType, paymentItem.Type.Name),
+						string.Format(Resources.ExpectedAmountToBePaidDoesNotMatchForPaymentType, customData.WriteOffBonuses, paymentItem.Sum),
 						false);
 
 				// Returns without error when a transaction is already stored, so retrying the

@@ -78,10 +78,10 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
         /// <returns>Можно ли списать клиенту бонусы</returns>
         public bool IsPointsWriteOffAvailable(ClientSearchData clientSearchData, IOrder order)
         {
-            // Write-off needs a valid sum of ignorable products and a client found by card or
-            // number; any other search type never allows a write-off.
+            // Write-off needs a valid sum of ignorable products and a client found by code or
+            // phone number; any other search type never allows a write-off.
             return _ignorableProductGroupHelper.IsIgnorableProductsSumValid(order) &&
-                   (clientSearchData.SearchType == ClientSearch.Card || clientSearchData.SearchType == ClientSearch.Number);
+                   (clientSearchData.SearchType == ClientSearch.ByCode || clientSearchData.SearchType == ClientSearch.ByPhoneNumber);
         }
 
         /// <summary>
