@@ -46,9 +46,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
                     return;
                 }
 
-                // Orders with no stored custom data never had a transaction sent, so there is
+                // Orders with no stored custom data, or whose transaction was never sent, have
                 // nothing to refund.
-                if (!_customDataService.TryGet(order.Id, out var customData))
+                if (!_customDataService.TryGet(order.Id, out var customData) || customData.SentTransaction == null)
                 {
                     return;
                 }
