@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using MELSAVEL.WebAPI;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -11,7 +12,7 @@ namespace MELSAVEL.Tests
     public class WebApiTests
     {
         [Fact]
-        public void UploadImage_PutsTheBytesAsJpeg_AndAFailureCarriesTheServersMessage()
+        public async Task UploadImage_PutsTheBytesAsJpeg_AndAFailureCarriesTheServersMessage()
         {
             string contentType = null;
             byte[] received = null;
@@ -29,7 +30,7 @@ namespace MELSAVEL.Tests
                 context.Response.StatusCode = 507;
                 return context.Response.WriteAsync("{\"errorCode\":\"storageFull\",\"message\":\"No space left\"}");
             });
-            app.StartAsync().GetAwaiter().GetResult();
+            await app.StartAsync();
             var url = app.Urls.First();
 
             try
@@ -44,7 +45,7 @@ namespace MELSAVEL.Tests
             }
             finally
             {
-                app.StopAsync().GetAwaiter().GetResult();
+                await app.StopAsync();
             }
         }
     }
