@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Get.Component.KioskExternalOperations.Handlers;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Core;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Newtonsoft.Json.Linq;
@@ -93,8 +94,18 @@ namespace MELSAVEL.Tests
         }
 
         [Fact]
-        public void AnInvalidBaseUrl_ShowsIncorrectBaseUrlSetDefault_AndPutsTheDefaultBack()
+        public void AnInvalidBaseUrl_AtStartOrEdited_ShowsIncorrectBaseUrlSetDefault_AndPutsTheDefaultBack()
         {
+            using (var start = new PluginRun(config: c => c[CoreData.BaseUrlParamName] = ""))
+            {
+                Assert.NotNull(BrirariaRecipient.GetRegistered(CoreData.BrirariaServiceName));
+                Assert.Single(start.Host.PaymentSystems);
+                Assert.Equal(new[] { "Настройки" }, start.Host.PluginButtons);
+                Assert.Contains("Плагин запущен", start.Host.NotificationMessages);
+                Assert.Equal("Указан неверный URL, установлен URL по-умолчанию", start.Host.ErrorMessages.First());
+                Assert.Equal(CoreData.DefaultBaseUrl, (string)ConfigFile()[CoreData.BaseUrlParamName]);
+            }
+
             using var run = new PluginRun();
 
             Press(run, "1234", "1234", "No", "not a url", "company-1", "secret-key", run.Drinks.Id.ToString());

@@ -42,7 +42,11 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 
         public string Token => _configService.Password.Value;
 
-        public string BaseUrl => _configService.BaseUrl.Value;
+        /// <summary>
+        /// The configured URL, or the default while it is not an absolute http(s) URL, so the web
+        /// client can always be built; CheckApiSettings reports and replaces an invalid one.
+        /// </summary>
+        public string BaseUrl => IsHttpUrl(_configService.BaseUrl.Value) ? _configService.BaseUrl.Value : CoreData.DefaultBaseUrl;
 
         public List<Guid> SkipProductsGroups =>
             _configService.SkipProductsGroups.Value
@@ -74,8 +78,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 
         public void CheckApiSettings()
         {
-            if (!Uri.TryCreate(BaseUrl, UriKind.Absolute, out var uri) ||
-                (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
+            if (!IsHttpUrl(_configService.BaseUrl.Value))
             {
                 PluginContext.Operations.AddErrorMessage(Resources.IncorrectBaseUrlSetDefault, CoreData.InstanceFullName);
 
@@ -110,5 +113,8 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
                 ExceptionHandler.Handle(nameof(SettingsHelper), ex, Resources.FailedToRetrieveOrganizationData);
             }
         }
+
+        private static bool IsHttpUrl(string url) =>
+            Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps);
     }
 }
