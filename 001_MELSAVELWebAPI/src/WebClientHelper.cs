@@ -16,9 +16,15 @@ namespace MELSAVEL.WebAPI
         {
             if (responseError == null)
             {
-                // Blocks on the body read; a body that is empty or not JSON yields null or throws
-                // here.
-                responseError = JsonConvert.DeserializeObject<ResponseErrorDto>(response.Content.ReadAsStringAsync().Result);
+                // Blocks on the body read; a body that is empty or not JSON yields no server
+                // message.
+                try
+                {
+                    responseError = JsonConvert.DeserializeObject<ResponseErrorDto>(response.Content.ReadAsStringAsync().Result);
+                }
+                catch (JsonException)
+                {
+                }
             }
 
             var stringBuilder = new StringBuilder();
