@@ -2,6 +2,7 @@ using Data.DTO.BonusSystemService;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Core;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Resto.Front.Api;
+using Resto.Front.Api.Extensions;
 using Resto.Front.Api.Data.Payments;
 using Xunit;
 
@@ -32,6 +33,13 @@ namespace MELSAVEL.Tests
         [Fact]
         public void IikoHelper_AddsOrChangesTheBonusItem_AndChecksTheOrdersPayment()
         {
+            using (var noBonusType = new PluginRun(setup: r => { }))
+            {
+                var paidInCash = noBonusType.NewOrder();
+                PluginContext.Operations.AddPaymentItem(800, null, noBonusType.Cash, paidInCash, PluginContext.Operations.GetDefaultCredentials());
+                Assert.False(ServiceFactory.GetService<IIikoHelper>().WasOrderClosedWithProperPaymentType(paidInCash, new BonusData { PointsToWriteOff = 70 }));
+            }
+
             using var run = new PluginRun();
             var helper = ServiceFactory.GetService<IIikoHelper>();
             var order = run.NewOrder();

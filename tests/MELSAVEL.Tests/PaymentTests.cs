@@ -5,6 +5,7 @@ using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Data.DTO.BonusSystemService;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.Exceptions;
 using Xunit;
 
@@ -46,7 +47,7 @@ namespace MELSAVEL.Tests
         }
 
         [Fact]
-        public void ReturnPayment_OnlyOnTheTerminalThatLastChangedTheOrder_AndQuietForUnknownOrders()
+        public void ReturnPayment_OnlyOnTheTerminalThatLastChangedTheOrder_QuietForUnknownOrders_AndRefusedWhenTheRefundFails()
         {
             using var run = new PluginRun();
             var order = run.NewOrder();
@@ -62,6 +63,25 @@ namespace MELSAVEL.Tests
             Assert.Equal(420m, run.Points);
             Assert.NotNull(run.Stored(order));
             Assert.Empty(run.Host.ErrorMessages);
+
+            var refused = run.NewOrder();
+            run.Identify(refused);
+            run.Hold(refused, 100);
+            run.Host.CloseOrder(refused);
+            run.State.Company.ApiKey = "changed";
+            run.Host.ReturnPayments(refused);
+
+            Assert.Equal(340m, run.Points);
+            Assert.Equal(PaymentStatus.Processed, run.BonusItem(refused).Status);
+            Assert.NotNull(run.Stored(refused).SentTransaction);
+            Assert.Contains("Не удалось оформить возврат по транзакции в УДС Бизнес", run.Host.ErrorMessages);
+
+            run.State.Company.ApiKey = "secret-key";
+            run.Host.ReturnPayments(refused);
+
+            Assert.Equal(420m, run.Points);
+            Assert.Equal(PaymentStatus.Returned, run.BonusItem(refused).Status);
+            Assert.Null(run.Stored(refused));
         }
 
         [Fact]

@@ -230,6 +230,10 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 throw new ExternalOperationException((short)ExternalOperationException.WellKnownErrors.InvalidCard,
                     "No guests found by identifier \"" + customData.BonusData.ClientSearchData.SearchValue + "\". Error:\"" + exception.Message + "\"");
             }
+            catch (ExternalOperationException)
+            {
+                throw;
+            }
             catch (Exception exception)
             {
                 PluginContext.Log.Error($"{exception}");
@@ -293,6 +297,14 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                     PluginContext.Operations.AddExternalPaymentItem(sumIn, false, null, null, PaymentProcessor.PaymentType, order, _credentials);
                     order = PluginContext.Operations.GetOrderById(order.Id);
                 }
+
+                // PointsToWriteOff and WriteOffBonuses both hold the held amount. They are stored
+                // right after the payment item changes, so a failed lookup below leaves them in
+                // step with the order. CancelPaymentOperation sets both back to zero.
+                customData.BonusData.PointsToWriteOff = sumIn;
+                customData.WriteOffBonuses = sumIn;
+                _customDataService.AddOrUpdate(customData);
+
                 // Order data is built after the payment item changes, so the sums sent to the
                 // loyalty service reflect the points payment just applied.
                 var orderData = _clientSearchHelper.CreateOrderData(order);
@@ -300,14 +312,8 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                         _webClientService.GetClientInfoByCode(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum, false) ?? throw new ExternalOperationException((short)ExternalOperationException.WellKnownErrors.InvalidCard, "No guests found by " + customData.BonusData.ClientSearchData.SearchValue + ".") :
                         _webClientService.GetClientInfoByPhone(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum);
 
-                // PointsToWriteOff and WriteOffBonuses both hold the held amount.
-                // CancelPaymentOperation sets both back to zero, so the two must stay in step.
-                customData.BonusData.PointsToWriteOff = sumIn;
                 customData.ClientInfo = bonusInfo;
                 customData.OrderData = orderData;
-
-                customData.WriteOffBonuses = sumIn;
-
 
                 _customDataService.AddOrUpdate(customData);
 
@@ -353,9 +359,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                  $"Order #{order.Number} not contains identify external data!");
             }
 
-            // This method has no null check on PaymentType, unlike the hold operations. It removes
-            // the plugin's payment item before resetting the stored write-off to zero.
-            var paymentItem = order.Payments.FirstOrDefault(p => p.Type.Id == PaymentProcessor.PaymentType.Id);
+            // Without a configured PaymentType there is no payment item to remove. The plugin's
+            // payment item is removed before the stored write-off is reset to zero.
+            var paymentItem = order.Payments.FirstOrDefault(p => p.Type.Id == PaymentProcessor.PaymentType?.Id);
             if (paymentItem != null)
             {
                 PluginContext.Operations.DeleteExternalPaymentItem(paymentItem, order, _credentials);

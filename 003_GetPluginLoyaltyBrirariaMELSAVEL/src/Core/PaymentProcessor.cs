@@ -191,13 +191,14 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                     return;
 
 				// Refund runs before the stored data is removed; if Refund throws, the data stays
-				// and the error is only logged, so the return is not blocked.
+				// and the return is refused, so the written-off bonuses are not lost.
 				_paymentProcessorHelper.Refund(order);
 				_customDataService.Remove(order.Id);
 			}
 			catch (Exception ex)
 			{
 				PluginContext.Log.Error(ex);
+				throw new PaymentActionFailedException(ex.Message, false);
 			}
 		}
 

@@ -136,8 +136,8 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         {
             var paymentType = Core.PaymentProcessor.PaymentType;
 
-            // Returns the first payment of the configured type. Throws if that type is null.
-            return order.Payments.FirstOrDefault(x => x.Type.Id == paymentType.Id);
+            // Returns the first payment of the configured type, or null when no type is configured.
+            return order.Payments.FirstOrDefault(x => x.Type.Id == paymentType?.Id);
         }
     }
 }

@@ -62,10 +62,12 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
             catch (System.Net.WebException ex)
             {
                 ExceptionHandler.Handle(nameof(PaymentProcessorHelper), ex, Resources.RefundFailedRefundFromMelsavelBusiness);
+                throw;
             }
             catch (Exception e)
             {
                 ExceptionHandler.Handle(nameof(PaymentProcessorHelper), e, string.Format(Resources.RefundUnableForOrder, order.Number));
+                throw;
             }
         }
     }

@@ -139,7 +139,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
                 foreach (var modifiedParameter in e.ModifiedParameters)
                 {
                     // A changed pin with credentials that cannot be read suppresses the success
-                    // notification for this and later parameters.
+                    // notification.
                     if (modifiedParameter.Name.Equals(CoreData.PinParamName) && !settingsHelper.TryGetCredentials(out ICredentials _))
                     {
                         shouldExit = true;
@@ -159,13 +159,12 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
                         settingsHelper.CheckApiSettings();
                         shouldCheckConnectToken = true;
                     }
-
-                    // This check is inside the loop, so the success message can be shown once for
-                    // each modified parameter.
-                    if (!shouldExit && e.ModifiedParameters.Any())
-                        PluginContext.Operations.AddNotificationMessage(Resources.PluginSettingsUpdatedSuccess,
-                            CoreData.InstanceFullName);
                 }
+
+                // The success message is shown once per save, after every parameter was checked.
+                if (!shouldExit && e.ModifiedParameters.Any())
+                    PluginContext.Operations.AddNotificationMessage(Resources.PluginSettingsUpdatedSuccess,
+                        CoreData.InstanceFullName);
             }
             catch (Exception ex)
             {
