@@ -28,7 +28,7 @@ using MELSAVEL.Data.DTO.Core;
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 {
     /// <summary>
-    ///  ласс, обрабатывающий внешние операции. 
+    /// Класс, обрабатывающий внешние операции. 
     /// </summary>
     internal class ExternalOperationProcessor : ILoyaltyExternalOperationsProcessor
     {
@@ -57,9 +57,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         }
 
         /// <summary>
-        /// операци¤ Ђ проверка гостяї.
-        /// Ќа вход поступает запрос с указанием, что идентификатор ≈« (id, гид).
-        /// –езультат =: флаг, что авторизаци¤ не требует подтверждени¤. 
+        /// операция « проверка гостя».
+        /// На вход поступает запрос с указанием, что идентификатор ЕЗ (id, гид).
+        /// Результат =: флаг, что авторизация не требует подтверждения. 
         /// </summary>
         public LoyaltyCheckGuestResponse CheckGuestOperation(LoyaltyCheckGuestRequest loyaltyCheckGuestRequest)
         {
@@ -116,9 +116,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
 
         /// <summary>
-        /// операци¤ Ђ отмена/подтверждение оплаты за вс¤ заказї
-        /// ЌЎ”: инициализаци¤ оплаты могла не быть вызвана (например, типов оплаты больше одного), 
-        /// потом ≈ќ— - отмена заказа, вызываетс¤ отмена.
+        /// операция « отмена/подтверждение оплаты за весь заказ»
+        /// НШУ: инициализация оплаты могла не быть вызвана (например, типов оплаты больше одного), 
+        /// потом ЕОС - отмена заказа, вызывается отмена.
         /// </summary>
         public LoyaltyCheckOutResponse CheckoutGuestOperation(LoyaltyCheckOutRequest loyaltyCheckOutRequest)
         {
@@ -145,7 +145,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         }
 
         /// <summary>
-        /// операци¤ Ђ холдирование на сумму в заказе с начислением максимальной скидкиї.
+        /// операция « холдирование на сумму в заказе с начислением максимальной скидки».
         /// </summary>
         public LoyaltyHoldAuthResponse HoldAuthOperation(LoyaltyHoldAuthRequest loyaltyHoldAuthRequest)
         {
@@ -244,7 +244,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
 
         /// <summary>
-        ///  Ђопераци¤ Ђвалидаци¤ денег в платёжной системеї
+        ///  «операция «валидация денег в платёжной системе»
         /// </summary>
         public LoyaltyHoldPaymentResponse HoldPaymentOperation(LoyaltyHoldPaymentRequest loyaltyHoldPaymentRequest)
         {
@@ -340,9 +340,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
 
         /// <summary>
-        /// операци¤ Ђотмена платежаї. 
-        /// Ќа вход поступает хэш холдировани¤, который будет отменЄн.
-        /// ¬озвращаетс¤ статус и сообщение (например, что не получилось отменить).
+        /// операция «отмена платежа». 
+        /// На вход поступает хэш холдирования, который будет отменён.
+        /// Возвращается статус и сообщение (например, что не получилось отменить).
         /// </summary>
         public LoyaltyCancelPaymentResponse CancelPaymentOperation(LoyaltyCancelPaymentRequest loyaltyCancelPaymentRequest)
         {
@@ -388,9 +388,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
 
         /// <summary>
-        /// ќбработка Ђидентификации по ≈«ї, то есть авторизаци¤ в по номеру телефона, 
+        /// Обработка «идентификации по ЕЗ», то есть авторизация в по номеру телефона, 
         /// штрих коду или коду карты.
-        /// ≤дентификаци¤ по домашнему телефону пропускает этап ввода кода, всЄ остальное так же.
+        /// Идентификация по домашнему телефону пропускает этап ввода кода, всё остальное так же.
         /// </summary>
         public LoyaltyIdentifyGuestResponse IdentifyGuestOperation(LoyaltyIdentifyGuestRequest loyaltyIdentifyGuestRequest)
         {
@@ -477,7 +477,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
 
         /// <summary>
-        /// ѕерва¤ операци¤, вызываема¤ по ф-ии Ђ«агрузить плагиныї Ќ≈√≈“≈ 
+        /// Первая операция, вызываемая по ф-ии «Загрузить плагины» НЕГЕТЕ 
         /// в запросе - версия плагина
         /// </summary>
         public InitializeExternalPluginResponse InitializeExternalPluginOperation(InitializeExternalPluginRequest initializeExternalPluginRequest)
@@ -505,8 +505,8 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         }
 
         /// <summary>
-        /// ѕри введении чека происходит поиск подарков на основании этих данных
-        /// Ёта операци¤ Ц предварительный запрос (сразу после отмены/подтверждени¤ за вс¤ заказ)
+        /// При введении чека происходит поиск подарков на основании этих данных
+        /// Эта операция – предварительный запрос (сразу после отмены/подтверждения за весь заказ)
         /// </summary>
         public LoyaltyAddCouponResponse AddCouponOperation(LoyaltyAddCouponRequest loyaltyAddCouponRequest)
         {
@@ -520,7 +520,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         }
 
         /// <summary>
-        /// «апрос на выполнение акций in-out
+        /// Запрос на выполнение акций in-out
         /// </summary>
         public LoyaltyApplyDiscountsAndGiftedProductsResponse ApplyDiscountsAndGiftedProductsOperation(
             LoyaltyApplyDiscountsAndGiftedProductsRequest loyaltyApplyDiscountsAndGiftedProductsRequest)
@@ -538,8 +538,8 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         }
 
         /// <summary>
-        /// операци¤ Ђotify a clientї
-        /// при любых изменени¤х в заказе, напримтер, на холлах - после всех операций с заказом
+        /// операция «otify a client»
+        /// при любых изменениях в заказе, напримтер, на холлах - после всех операций с заказом
         /// черновое - на холл
         /// финальное - при закрытии заказа
         /// </summary>
@@ -554,7 +554,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         }
 
         /// <summary>
-        /// ѕросьба вывести форму кода
+        /// Просьба вывести форму кода
         /// </summary>
         public LoyaltyRequestCodeResponse RequestCodeOperation(LoyaltyRequestCodeRequest loyaltyRequestCodeRequest)
         {
