@@ -18,7 +18,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
         public ButtonOperations()
         {
-            _button = PluginContext.Operations.AddButtonToPluginsMenu(Resources.TestButtonName, OnSettingsButtonPressed);
+            _button = PluginContext.Operations.AddButtonToPluginsMenu(Resources.SettingsButtonName, OnSettingsButtonPressed);
         }
 
         private void OnSettingsButtonPressed(IViewManager viewManager)
@@ -27,7 +27,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
             {
                 var configService = (ConfigService)ServiceFactory.GetService<IConfigService>();
 
-                var pin = viewManager.ShowInputDialog(Resources.TestButtonName, string.Empty);
+                var pin = viewManager.ShowInputDialog(Resources.SettingsButtonName, string.Empty);
                 if (pin == null)
                     return;
 

@@ -183,7 +183,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
                 // A code lookup can return null, and that is turned into an InvalidCard error. A
                 // phone lookup's result is used as it comes back.
-                var biInfo = customData.BonusData.ClientSearchData.SearchType != ClientSearch.ByPhoneNumber ?
+                var bonusInfo = customData.BonusData.ClientSearchData.SearchType != ClientSearch.ByPhoneNumber ?
                         _webClientService.GetClientInfoByCode(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum, false) ?? throw new ExternalOperationException((short)ExternalOperationException.WellKnownErrors.InvalidCard, "No guests found by " + customData.BonusData.ClientSearchData.SearchValue + ".") :
                         _webClientService.GetClientInfoByPhone(customData.BonusData.ClientSearchData.SearchValue, orderData.InitialResultSum, orderData.IgnorableProductsSum);
 
@@ -191,29 +191,29 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 // carries over, and the write-off and discount start again at zero.
                 customData.BonusData = new BonusData
                 {
-                    AvailablePointsToWriteOff = biInfo.Purchase?.MaxPoints ?? decimal.Zero,
-                    Balance = biInfo.User.Participant.Points,
-                    ClientName = biInfo.User.DisplayName,
+                    AvailablePointsToWriteOff = bonusInfo.Purchase?.MaxPoints ?? decimal.Zero,
+                    Balance = bonusInfo.User.Participant.Points,
+                    ClientName = bonusInfo.User.DisplayName,
                     ClientSearchData = customData.BonusData.ClientSearchData,
                     DiscountAmount = decimal.Zero,
                     PointsToWriteOff = decimal.Zero,
                 };
 
                 customData.OrderData = orderData;
-                customData.ClientInfo = biInfo;
+                customData.ClientInfo = bonusInfo;
 
                 _customDataService.AddOrUpdate(customData);
 
                 // The points limit is taken after the refreshed data is saved, from the same
                 // client info and the current order.
-                var acceptedBonus = _bonusSystemService.GetPointsToWriteOff(biInfo, customData.BonusData.ClientSearchData, order);
+                var acceptedBonus = _bonusSystemService.GetPointsToWriteOff(bonusInfo, customData.BonusData.ClientSearchData, order);
 
                 var response = new LoyaltyHoldAuthResponse
                 {
                     PaymentTypeId = PaymentProcessor.PaymentType.Id,
                     ExtPaymentValidate = "",
                     MaxSum = (int)acceptedBonus * 100,
-                    Points = (int)biInfo.User.Participant.Points * 100,
+                    Points = (int)bonusInfo.User.Participant.Points * 100,
                     PointsEquiv = 0,
                     Messages = new List<Message>(),
                     PaymentSystemKey = CoreData.PaymentSystemKey
@@ -411,7 +411,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
                 var orderData = _clientSearchHelper.CreateOrderData(order);
 
-                var biClient = loyaltyIdentifyGuestRequest.IdentifierType == IdentifierType.Phone
+                var bonusInfo = loyaltyIdentifyGuestRequest.IdentifierType == IdentifierType.Phone
                     ? _webClientService.GetClientInfoByPhone(bonusIdentifier, orderData.InitialResultSum, orderData.IgnorableProductsSum)
                     : _webClientService.GetClientInfoByCode(bonusIdentifier, orderData.InitialResultSum, orderData.IgnorableProductsSum, true)
                       ?? throw new ExternalOperationException((short)ExternalOperationException.WellKnownErrors.InvalidCard,
@@ -421,13 +421,13 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 // typed in. Later calls look the guest up with that stored code.
                 var clientSearchData = loyaltyIdentifyGuestRequest.IdentifierType == IdentifierType.Phone 
                     ? new ClientSearchData(ClientSearch.ByPhoneNumber, _clientSearchHelper.GetFormattedPhoneNumber(bonusIdentifier))
-                    : new ClientSearchData(ClientSearch.ByCode, biClient.Code);
+                    : new ClientSearchData(ClientSearch.ByCode, bonusInfo.Code);
 
                 var bonusData = new BonusData
                 {
-                    AvailablePointsToWriteOff = biClient.Purchase?.MaxPoints ?? decimal.Zero,
-                    Balance = biClient.User.Participant.Points,
-                    ClientName = biClient.User.DisplayName,
+                    AvailablePointsToWriteOff = bonusInfo.Purchase?.MaxPoints ?? decimal.Zero,
+                    Balance = bonusInfo.User.Participant.Points,
+                    ClientName = bonusInfo.User.DisplayName,
                     ClientSearchData = clientSearchData,
                     DiscountAmount = decimal.Zero,
                     PointsToWriteOff = decimal.Zero,
@@ -438,7 +438,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                     OrderId = orderId,
                     OrderNumber = order.Number,
                     BonusData = bonusData,
-                    ClientInfo = biClient,
+                    ClientInfo = bonusInfo,
                     OrderData = orderData,
                     WriteOffBonuses = decimal.Zero,
                     SentTransaction = null
@@ -450,18 +450,18 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
                 var response = new LoyaltyIdentifyGuestResponse
                 {
-                    CustomerId = biClient.User.Uid.ToString(),
-                    CustomerName = biClient.User.DisplayName,
-                    CustomerPhone = biClient.User.Phone,
-                    CustomerEmail = biClient.User.Email,
+                    CustomerId = bonusInfo.User.Uid.ToString(),
+                    CustomerName = bonusInfo.User.DisplayName,
+                    CustomerPhone = bonusInfo.User.Phone,
+                    CustomerEmail = bonusInfo.User.Email,
                     WalletToReturn = new WalletToReturn
                     {
-                        Balance = (int)biClient.User.Participant.Points,
+                        Balance = (int)bonusInfo.User.Participant.Points,
                         Id = Guid.NewGuid(),
-                        Name = biClient.User.DisplayName,
+                        Name = bonusInfo.User.DisplayName,
                         Type = "BONUS"
                     },
-                    PointsEnabled = (biClient.Purchase?.MaxPoints ?? decimal.Zero) > decimal.Zero,
+                    PointsEnabled = (bonusInfo.Purchase?.MaxPoints ?? decimal.Zero) > decimal.Zero,
                     LockCode = "",
                     Verified = true,
                     Messages = new List<Message>()

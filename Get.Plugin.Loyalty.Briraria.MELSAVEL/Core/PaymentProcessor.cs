@@ -44,9 +44,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 		{
 			get
 			{
-				var paymentTypesSpasibo = PluginContext.Operations.GetActivePaymentTypes(CoreData.PaymentSystemKey)?.Where(p => p.IsEnabled)?.ToList() ?? new();
+				var paymentTypes = PluginContext.Operations.GetActivePaymentTypes(CoreData.PaymentSystemKey)?.Where(p => p.IsEnabled)?.ToList() ?? new();
 
-				if (paymentTypesSpasibo.Count == 0)
+				if (paymentTypes.Count == 0)
 				{
 					PluginContext.Operations.AddErrorMessage(string.Format(Resources.PaymentTypeNotFoundByKey, CoreData.PaymentSystemName),
 						CoreData.InstanceFullName);
@@ -56,7 +56,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 					return null;
 				}
 
-				if (paymentTypesSpasibo.Count > 1)
+				if (paymentTypes.Count > 1)
 				{
 					PluginContext.Operations.AddErrorMessage(Resources.PaymentTypesTooMany,
 						CoreData.InstanceFullName);
@@ -66,7 +66,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 					return null;
 				}
 
-				var paymentType = paymentTypesSpasibo.First();
+				var paymentType = paymentTypes.First();
 
 				if (paymentType.IsHidden)
 				{

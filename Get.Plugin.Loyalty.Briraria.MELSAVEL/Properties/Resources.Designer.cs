@@ -87,9 +87,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Properties {
         /// <summary>
         ///   Ищет локализованную строку, похожую на Ошибка при проверке обновления настроек.
         /// </summary>
-        internal static string ErrorСheckingUpdatedSettings {
+        internal static string ErrorCheckingUpdatedSettings {
             get {
-                return ResourceManager.GetString("ErrorСheckingUpdatedSettings", resourceCulture);
+                return ResourceManager.GetString("ErrorCheckingUpdatedSettings", resourceCulture);
             }
         }
         
@@ -283,9 +283,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Properties {
         /// <summary>
         ///   Ищет локализованную строку, похожую на Настройки.
         /// </summary>
-        internal static string TestButtonName {
+        internal static string SettingsButtonName {
             get {
-                return ResourceManager.GetString("TestButtonName", resourceCulture);
+                return ResourceManager.GetString("SettingsButtonName", resourceCulture);
             }
         }
         

@@ -134,7 +134,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
 
                 var settingsHelper = ServiceFactory.GetService<ISettingsHelper>();
 
-                var shouldCheckConnectToken = false;
+                var apiSettingsChecked = false;
                 var shouldExit = false;
                 foreach (var modifiedParameter in e.ModifiedParameters)
                 {
@@ -153,11 +153,11 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
                         modifiedParameter.Name.Equals(CoreData.UsernameParamName) ||
                         modifiedParameter.Name.Equals(CoreData.PasswordParamName))
                     {
-                        if (shouldCheckConnectToken)
+                        if (apiSettingsChecked)
                             continue;
 
                         settingsHelper.CheckApiSettings();
-                        shouldCheckConnectToken = true;
+                        apiSettingsChecked = true;
                     }
                 }
 
