@@ -24,6 +24,7 @@ using Data.DTO.BonusSystemService;
 using Data.DTO.Enums;
 using Data.DTO.WebApi.BonusSystem;
 using MELSAVEL.Data.DTO.Core;
+using Resto.Front.Api.Data.Security;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 {
@@ -41,7 +42,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         /// The default credentials are read once, when the processor is created, and are used for
         /// every payment item change.
         /// </summary>
-        private readonly Resto.Front.Api.Data.Security.ICredentials _credentials = PluginContext.Operations.GetDefaultCredentials();
+        private readonly ICredentials _credentials = PluginContext.Operations.GetDefaultCredentials();
 
         public ExternalOperationProcessor(ILogService log,
             IWebClientService webClientService,

@@ -3,6 +3,7 @@ using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Resto.Front.Api.Data.Orders;
 using System;
 using System.Text.RegularExpressions;
+using Resto.Front.Api;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 {
@@ -77,7 +78,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         {
             // Re-reads the order by id so the sums reflect its current state, not the instance
             // passed in.
-            order = Resto.Front.Api.PluginContext.Operations.GetOrderById(order.Id);
+            order = PluginContext.Operations.GetOrderById(order.Id);
 
             var ignorableProductsSum = _ignorableProductGroupHelper.GetIgnorableProductsSum(order.Id);
 

@@ -5,6 +5,7 @@ using Resto.Front.Api.Data.Orders;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Resto.Front.Api;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 {
@@ -90,7 +91,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 
         public decimal GetIgnorableProductsSum(Guid orderId)
         {
-            var order = Resto.Front.Api.PluginContext.Operations.GetOrderById(orderId);
+            var order = PluginContext.Operations.GetOrderById(orderId);
 
             var sum = default(decimal);
 

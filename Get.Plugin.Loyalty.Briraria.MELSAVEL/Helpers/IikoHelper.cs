@@ -7,6 +7,9 @@ using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Payments;
 using System.Linq;
 using System.Text;
+using Resto.Front.Api;
+using Resto.Front.Api.Extensions;
+using Data.DTO.BonusSystemService;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 {
@@ -32,7 +35,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         public void LogGroupsInfo()
         {
             // Logs every group as "name - id" so the ids can be copied into the plugin settings.
-            var groups = Resto.Front.Api.PluginContext.Operations.GetProductGroups().ToList();
+            var groups = PluginContext.Operations.GetProductGroups().ToList();
 
             var allGroupsStringBuilder = new StringBuilder("\n");
 
@@ -56,7 +59,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         public void LogPaymentTypes()
         {
             // Записать доступные типы оплат.
-            var allPaymentTypes = Resto.Front.Api.PluginContext.Operations.GetPaymentTypes().Where(p => p.IsEnabled).ToList();
+            var allPaymentTypes = PluginContext.Operations.GetPaymentTypes().Where(p => p.IsEnabled).ToList();
 
             var allPaymentTypesStringBuilder = new StringBuilder("\n");
 
@@ -80,10 +83,10 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         /// <param name="order">Чек</param>
         /// <param name="operationService">Сервиз работы с типами оплаты</param>
         /// <param name="bonusData">The bonus data.</param>
-        public void AddOrChangePaymentItem(IOrder order, Resto.Front.Api.IOperationService operationService, global::Data.DTO.BonusSystemService.BonusData bonusData)
+        public void AddOrChangePaymentItem(IOrder order, IOperationService operationService, BonusData bonusData)
         {
             // Тип оплаты.
-            var paymentType = Core.PaymentProcessor.PaymentType;
+            var paymentType = PaymentProcessor.PaymentType;
 
             // Does nothing when no payment type is configured or no bonus data is given. Nothing
             // is added when there are no points to write off.
@@ -93,27 +96,27 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
             {
                 // The order is re-read before each operation so the call always works with the
                 // latest order state.
-                order = Resto.Front.Api.PluginContext.Operations.GetOrderById(order.Id);
+                order = PluginContext.Operations.GetOrderById(order.Id);
 
                 var paymentItem = GetPaymentItem(order);
 
                 if (paymentItem == null)
                 {
-                    order = Resto.Front.Api.PluginContext.Operations.GetOrderById(order.Id);
+                    order = PluginContext.Operations.GetOrderById(order.Id);
 
                     // The sum is set again right after the payment is added. The same points value
                     // is passed as all three sum arguments.
-                    var item = Resto.Front.Api.Extensions.OperationServiceExtensions.AddPaymentItem(operationService, bonusData.PointsToWriteOff, null, paymentType, order, Resto.Front.Api.PluginContext.Operations.GetDefaultCredentials());
+                    var item = operationService.AddPaymentItem(bonusData.PointsToWriteOff, null, paymentType, order, PluginContext.Operations.GetDefaultCredentials());
 
-                    order = Resto.Front.Api.PluginContext.Operations.GetOrderById(order.Id);
+                    order = PluginContext.Operations.GetOrderById(order.Id);
 
-                    Resto.Front.Api.Extensions.OperationServiceExtensions.ChangePaymentItemSum(operationService, bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, item, order, Resto.Front.Api.PluginContext.Operations.GetDefaultCredentials());
+                    operationService.ChangePaymentItemSum(bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, item, order, PluginContext.Operations.GetDefaultCredentials());
                 }
                 else if (paymentItem.Sum != bonusData.PointsToWriteOff && paymentItem.Status != PaymentStatus.Processed)
                 {
-                    order = Resto.Front.Api.PluginContext.Operations.GetOrderById(order.Id);
+                    order = PluginContext.Operations.GetOrderById(order.Id);
 
-                    Resto.Front.Api.Extensions.OperationServiceExtensions.ChangePaymentItemSum(operationService, bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, paymentItem, order, Resto.Front.Api.PluginContext.Operations.GetDefaultCredentials());
+                    operationService.ChangePaymentItemSum(bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, bonusData.PointsToWriteOff, paymentItem, order, PluginContext.Operations.GetDefaultCredentials());
                 }
             }
         }
@@ -122,7 +125,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         /// True when no points are written off. Otherwise the order must contain a payment of the
         /// configured type.
         /// </summary>
-        public bool WasOrderClosedWithProperPaymentType(IOrder order, global::Data.DTO.BonusSystemService.BonusData bonusData)
+        public bool WasOrderClosedWithProperPaymentType(IOrder order, BonusData bonusData)
         {
             if (bonusData != null && bonusData.PointsToWriteOff > 0)
             {
@@ -134,7 +137,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 
         public IPaymentItem GetPaymentItem(IOrder order)
         {
-            var paymentType = Core.PaymentProcessor.PaymentType;
+            var paymentType = PaymentProcessor.PaymentType;
 
             // Returns the first payment of the configured type, or null when no type is configured.
             return order.Payments.FirstOrDefault(x => x.Type.Id == paymentType?.Id);

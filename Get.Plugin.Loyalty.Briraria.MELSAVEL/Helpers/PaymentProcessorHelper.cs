@@ -4,6 +4,7 @@ using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Services;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Exceptions;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Properties;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 {
@@ -41,7 +42,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
             try
             {
                 // Если все чековые закрыты - не выполнять возврат
-                if (Resto.Front.Api.PluginContext.Operations.IsAllCafeSessionsClosed())
+                if (PluginContext.Operations.IsAllCafeSessionsClosed())
                 {
                     return;
                 }

@@ -2,6 +2,7 @@ using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Resto.Front.Api.Data.Assortment;
 using System.Collections.Generic;
 using System.Linq;
+using Resto.Front.Api;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 {
@@ -12,7 +13,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         /// </summary>
         public List<IProductGroup> GetNonEmptyRootGroups()
         {
-            return Resto.Front.Api.PluginContext.Operations.GetProductGroups().
+            return PluginContext.Operations.GetProductGroups().
                 Where(x => (x.GetChildGroups().Count > 0 || x.GetChildProducts().Count > 0) &&
                             x.TryGetParent() == null).
                 ToList();

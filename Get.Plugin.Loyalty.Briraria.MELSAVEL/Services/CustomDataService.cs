@@ -7,6 +7,7 @@ using Resto.Front.Api;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MELSAVEL.Data.DTO.Core;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
 {
@@ -45,7 +46,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
         /// Добавление или изменение кастом даты
         /// </summary>
         /// <param name="customData">Кастом дата</param>
-        public void AddOrUpdate(global::MELSAVEL.Data.DTO.Core.CustomData customData)
+        public void AddOrUpdate(CustomData customData)
         {
             if (customData == null)
                 return;
@@ -70,7 +71,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
         /// </summary>
         /// <param name="customData">Кастом дата</param>
         /// <returns>Добавлена ли кастом дата</returns>
-        public bool TryAdd(global::MELSAVEL.Data.DTO.Core.CustomData customData)
+        public bool TryAdd(CustomData customData)
         {
             // A null argument writes nothing and reports false.
             if (customData == null)
@@ -98,7 +99,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
         /// <param name="id">ID заказа</param>
         /// <param name="customData">Кастом дата</param>
         /// <returns>Есть ли кастом дата</returns>
-        public bool TryGet(Guid id, out global::MELSAVEL.Data.DTO.Core.CustomData customData)
+        public bool TryGet(Guid id, out CustomData customData)
         {
             var key = $"{CoreData.CustomDataKey}_{id}";
             var value = PluginContext.Operations.TryGetCustomData(key);
@@ -106,7 +107,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
             // A missing or empty value gives null and false; malformed JSON throws from the
             // deserializer.
             customData = !string.IsNullOrEmpty(value)
-                ? JsonConvert.DeserializeObject<global::MELSAVEL.Data.DTO.Core.CustomData>(value)
+                ? JsonConvert.DeserializeObject<CustomData>(value)
                 : null;
 
             return customData != null;
@@ -138,13 +139,13 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
         /// <summary>
         /// Получить все кастом даты
         /// </summary>
-        public List<global::MELSAVEL.Data.DTO.Core.CustomData> GetAll()
+        public List<CustomData> GetAll()
         {
             // The same Contains match is used here, and every matching value is expected to
             // deserialize to CustomData.
             return PluginContext.Operations.GetAllCustomData()
                 .Where(d => d.Key.Contains(CoreData.CustomDataKey))
-                .Select(item => JsonConvert.DeserializeObject<global::MELSAVEL.Data.DTO.Core.CustomData>(item.Value))
+                .Select(item => JsonConvert.DeserializeObject<CustomData>(item.Value))
                 .ToList();
         }
     }

@@ -1,6 +1,7 @@
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Payments;
+using Data.DTO.BonusSystemService;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers
 {
@@ -10,9 +11,9 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers
 
         void LogPaymentTypes();
 
-        void AddOrChangePaymentItem(IOrder order, IOperationService operationService, global::Data.DTO.BonusSystemService.BonusData bonusData);
+        void AddOrChangePaymentItem(IOrder order, IOperationService operationService, BonusData bonusData);
 
-        bool WasOrderClosedWithProperPaymentType(IOrder order, global::Data.DTO.BonusSystemService.BonusData bonusData);
+        bool WasOrderClosedWithProperPaymentType(IOrder order, BonusData bonusData);
 
         IPaymentItem GetPaymentItem(IOrder order);
     }
