@@ -75,8 +75,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                     throw new ArgumentException("Loyalty identifier type must be phone or code!");
                 }
 
-                var orderId = loyaltyCheckGuestRequest.OrderId;
-                var order = PluginContext.Operations.GetOrderById(orderId);
+                var order = PluginContext.Operations.GetOrderById(loyaltyCheckGuestRequest.OrderId);
                 var bonusIdentifier = loyaltyCheckGuestRequest.IdentifierType == IdentifierType.Phone
                     ? _clientSearchHelper.GetFormattedPhoneNumber(loyaltyCheckGuestRequest.Identifier)
                     : _clientSearchHelper.GetFormatedCode(loyaltyCheckGuestRequest.Identifier);
@@ -101,12 +100,10 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                     _webClientService.GetClientInfoByPhone(bonusIdentifier, orderData.InitialResultSum, orderData.IgnorableProductsSum);
                 }
 
-                var response = new LoyaltyCheckGuestResponse
+                return new LoyaltyCheckGuestResponse
                 {
                     AuthRequiresVerification = false
                 };
-
-                return response;
             }
             catch (UserDefinedException exception)
             {
@@ -209,7 +206,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 // client info and the current order.
                 var acceptedBonus = _bonusSystemService.GetPointsToWriteOff(bonusInfo, customData.BonusData.ClientSearchData, order);
 
-                var response = new LoyaltyHoldAuthResponse
+                return new LoyaltyHoldAuthResponse
                 {
                     PaymentTypeId = PaymentProcessor.PaymentType.Id,
                     ExtPaymentValidate = "",
@@ -219,8 +216,6 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                     Messages = new List<Message>(),
                     PaymentSystemKey = CoreData.PaymentSystemKey
                 };
-
-                return response;
             }
             catch (UserDefinedException exception)
             {
@@ -251,7 +246,6 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         {
             try
             {
-                var paymentSystemKey = loyaltyHoldPaymentRequest.PaymentSystemKey;
                 // PaymentSum arrives in hundredths and is turned into whole points. The cast
                 // truncates, so 1250 becomes 12 and 99 becomes 0. A value of 0 adds no payment
                 // item but still clears any earlier one.
@@ -318,16 +312,14 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
                 _customDataService.AddOrUpdate(customData);
 
-                var response = new LoyaltyHoldPaymentResponse
+                return new LoyaltyHoldPaymentResponse
                 {
-                    PaymentSystemKey = paymentSystemKey,
+                    PaymentSystemKey = loyaltyHoldPaymentRequest.PaymentSystemKey,
                     ApprovedSum = sumIn * 100,
                     Receipt = null,
                     AdditionalInfo = new AdditionalInfo { OrderId = order.Id },
                     Messages = new List<Message>()
                 };
-
-                return response;
             }
             catch (UserDefinedException exception)
             {
@@ -378,13 +370,12 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
             _customDataService.AddOrUpdate(customData);
 
 
-            var response = new LoyaltyCancelPaymentResponse
+            return new LoyaltyCancelPaymentResponse
             {
                 Status = "OK",
                 Messages = new List<Message>(),
                 TransactionId = loyaltyCancelPaymentRequest.HoldPaymentResponse,
             };
-            return response;
         }
 
 
@@ -449,7 +440,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 // operations require. Identifying again resets any write-off to zero.
                 _customDataService.AddOrUpdate(customData);
 
-                var response = new LoyaltyIdentifyGuestResponse
+                return new LoyaltyIdentifyGuestResponse
                 {
                     CustomerId = bonusInfo.User.Uid.ToString(),
                     CustomerName = bonusInfo.User.DisplayName,
@@ -467,7 +458,6 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                     Verified = true,
                     Messages = new List<Message>()
                 };
-                return response;
             }
             catch (UserDefinedException exception)
             {
@@ -497,12 +487,11 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 PluginContext.Shutdown($"Unsupported kiosk plugin version. Current version: {initializeExternalPluginRequest.KioskPluginVersion}, min version: {initializeExternalPluginRequest.MinimalSupportedKioskPluginVersion}");
             }
 
-            var response = new InitializeExternalPluginResponse()
+            return new InitializeExternalPluginResponse()
             {
                 Compatible = compatibility,
                 ExternalPluginVersion = $"{assemblyVersion.Version}"
             };
-            return response;
         }
 
         /// <summary>
@@ -512,12 +501,11 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         public LoyaltyAddCouponResponse AddCouponOperation(LoyaltyAddCouponRequest loyaltyAddCouponRequest)
         {
             // No coupons are supported, so an empty result is always returned instead of null.
-            var response = new LoyaltyAddCouponResponse
+            return new LoyaltyAddCouponResponse
             {
                 Gifts = new List<KioskGift>(),
                 AdditionalInfo = new List<AdditionalInfoViewModel>()
             };
-            return response;
         }
 
         /// <summary>
@@ -528,14 +516,12 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
         {
             // The loyalty service gives no discounts or gifted products through this call, so the
             // lists are always empty.
-            var response = new LoyaltyApplyDiscountsAndGiftedProductsResponse
+            return new LoyaltyApplyDiscountsAndGiftedProductsResponse
             {
                 Discounts = new List<Discount>(),
                 GiftedProducts = new List<GiftedProduct>(),
                 Messages = new List<Message>()
             };
-
-            return response;
         }
 
         /// <summary>

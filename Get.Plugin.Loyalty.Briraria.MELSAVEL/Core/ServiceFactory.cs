@@ -23,7 +23,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 
             // The factory runs on the first request for ILogService, not here, so
             // PluginContext.Log is read at that moment.
-            serviceCollection.AddSingleton<ILogService>(_ => { return new LogService(PluginContext.Log); });
+            serviceCollection.AddSingleton<ILogService>(_ => new LogService(PluginContext.Log));
             serviceCollection.AddSingleton<IConfigService, ConfigService>();
             serviceCollection.AddSingleton<ILoyaltyExternalOperationsProcessor, ExternalOperationProcessor>();
             serviceCollection.AddSingleton<IWebClientService, WebClientService>();
@@ -37,7 +37,6 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
             serviceCollection.AddSingleton<ISettingsHelper, SettingsHelper>();
             serviceCollection.AddSingleton<IPaymentProcessorHelper, PaymentProcessorHelper>();
             serviceCollection.AddSingleton<ICustomDataService, CustomDataService>();
-            serviceCollection.AddSingleton<ILoyaltyExternalOperationsProcessor, ExternalOperationProcessor>();
             serviceCollection.AddSingleton<IPaymentProcessor, PaymentProcessor>();
 
             // Every registration is a singleton, built lazily on first request and then shared.
@@ -54,7 +53,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 return _serviceProvider.GetService<T>();
             }
 
-            throw new InvalidOperationException("DI container has not been initialized. Call DIContainer.Initialize before using it.");
+            throw new InvalidOperationException("DI container has not been initialized. Call ServiceFactory.Initialize before using it.");
         }
     }
 }
