@@ -22,7 +22,6 @@ using Resto.Front.Api.Extensions;
 using MELSAVEL.WebAPI.Exceptions;
 using Data.DTO.BonusSystemService;
 using Data.DTO.Enums;
-using Data.DTO.WebApi.BonusSystem;
 using MELSAVEL.Data.DTO.Core;
 using Resto.Front.Api.Data.Security;
 

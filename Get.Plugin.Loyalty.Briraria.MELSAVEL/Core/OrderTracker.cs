@@ -5,11 +5,9 @@ using System.Reactive.Linq;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Services;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Extensions;
-using Get.Plugin.Loyalty.Briraria.MELSAVEL.Properties;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Common;
 using Resto.Front.Api.Data.Orders;
-using MELSAVEL.WebAPI.Exceptions;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 {

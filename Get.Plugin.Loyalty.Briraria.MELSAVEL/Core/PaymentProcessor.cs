@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Get.Plugin.Loyalty.Briraria.MELSAVEL.Core;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Services;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Extensions;
@@ -12,8 +11,6 @@ using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.Data.Security;
 using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.UI;
-using MELSAVEL.Data.DTO.Core;
-using MELSAVEL.WebAPI.Exceptions;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
 {

@@ -1,7 +1,6 @@
 using Data.DTO.BonusSystemService;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;
 using Resto.Front.Api.Data.Orders;
-using System;
 using System.Text.RegularExpressions;
 using Resto.Front.Api;
 

@@ -1,4 +1,3 @@
-using System;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Core;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Extensions;
 using Get.Plugin.Loyalty.Briraria.MELSAVEL.Data.Interfaces.Helpers;

@@ -10,8 +10,6 @@ using Resto.Front.Api.Data.Security;
 using Resto.Front.Api.Exceptions;
 using Resto.Front.Api.UI;
 using System;
-using System.Net.Http;
-using TimeoutException = System.TimeoutException;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
 {

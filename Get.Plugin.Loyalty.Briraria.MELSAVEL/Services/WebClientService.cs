@@ -13,7 +13,6 @@ using Resto.Front.Api.Data.Security;
 using MELSAVEL.Data.DTO.Core;
 using MELSAVEL.WebAPI;
 using MELSAVEL.WebAPI.Exceptions;
-using System;
 using System.Globalization;
 
 namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
