@@ -101,7 +101,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
             {
                 // Every failure ends here and is shown to the user rather than rethrown, so one
                 // bad order never breaks the subscription.
-                PluginContext.Operations.AddErrorMessage($"Error confirm order №{args.Entity.Number} in SailPlay.", "MelsavelLoyaltyPlugin");
+                PluginContext.Operations.AddErrorMessage($"Error confirm order №{args.Entity.Number} in SailPlay.", nameof(MelsavelLoyaltyPlugin));
                 PluginContext.Log.Error(ex);
             }
         }

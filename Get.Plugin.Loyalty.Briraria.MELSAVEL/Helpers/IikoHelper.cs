@@ -14,13 +14,11 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 {
     /// <summary>
     /// Помощник для работы с Ikko.
+    /// Writes the product group and payment type lists to the log, and manages the bonus
+    /// payment item on an order.
     /// </summary>
     public class IikoHelper : IIikoHelper
     {
-        /// <summary>
-        /// Writes the product group and payment type lists to the log, and manages the bonus
-        /// payment item on an order.
-        /// </summary>
         private readonly ILogService _log;
 
         public IikoHelper()

@@ -10,12 +10,10 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
 {
     /// <summary>
     /// Хелпер для проведения платежей в УДС
+    /// Refunds a previously sent loyalty transaction for an order.
     /// </summary>
     internal class PaymentProcessorHelper : IPaymentProcessorHelper
     {
-        /// <summary>
-        /// Refunds a previously sent loyalty transaction for an order.
-        /// </summary>
         private readonly ILogService _log;
 
         private readonly ICustomDataService _customDataService;
