@@ -90,7 +90,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Core
                 return false;
             }
 
-            var order = PluginContext.Operations.TryGetOrderById((Guid)orderId);
+            var order = PluginContext.Operations.TryGetOrderById(orderId.Value);
 
             if (order is null)
             {

@@ -93,7 +93,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
         {
             var order = PluginContext.Operations.GetOrderById(orderId);
 
-            var sum = default(decimal);
+            var sum = decimal.Zero;
 
             // Deleted order lines are left out of the sum.
             foreach (var item in order.Items.Where(x => !x.Deleted).ToList())
@@ -108,7 +108,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Helpers
             return _mathHelper.Truncate(sum, 2);
         }
 
-        public bool IsGroupIgnorable(IProductGroup @group)
+        public bool IsGroupIgnorable(IProductGroup group)
         {
             return _ignorableGroupsIds.Contains(group.Id);
         }

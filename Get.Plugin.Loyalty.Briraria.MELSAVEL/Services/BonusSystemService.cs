@@ -65,7 +65,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
         {
             // Points accrue only when the participant's discount rate is exactly zero; any nonzero
             // rate disables accrual.
-            return clientInfo.User.Participant.DiscountRate == default(decimal);
+            return clientInfo.User.Participant.DiscountRate == decimal.Zero;
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
             // When write-off is not allowed the result is zero, not the service's MaxPoints.
             return IsPointsWriteOffAvailable(clientSearchData, order)
                 ? clientInfo.Purchase.MaxPoints
-                : default(decimal);
+                : decimal.Zero;
         }
 
         /// <summary>

@@ -234,7 +234,7 @@ namespace Get.Plugin.Loyalty.Briraria.MELSAVEL.Services
         {
             // The parameter is added only for a positive sum; zero or a negative sum leaves the
             // URI unchanged.
-            if (ignorableProductsSum > default(decimal))
+            if (ignorableProductsSum > decimal.Zero)
                 return uri + "&skipLoyaltyTotal=" + ignorableProductsSum.ToString("0.00", CultureInfo.GetCultureInfo("en"));
             return uri;
         }
